@@ -12,7 +12,7 @@ static class Datos
         return prefijo + "_" + Guid.NewGuid().ToString("N").Substring(0, 8);
     }
 
-    public static void Ejecutar(string sql, params object[] valores)
+    public static object Ejecutar(string sql, params object[] valores)
     {
         using (MySqlConnection conexion = new MySqlConnection(ConfigurationManager.ConnectionStrings["Integracion"].ConnectionString))
         using (MySqlCommand comando = new MySqlCommand(sql, conexion))
@@ -22,7 +22,7 @@ static class Datos
             {
                 comando.Parameters.AddWithValue("@p" + i, valores[i]);
             }
-            comando.ExecuteNonQuery();
+            return comando.ExecuteScalar();
         }
     }
 

@@ -22,11 +22,27 @@ CREATE TABLE Propiedad (Codigo INT AUTO_INCREMENT PRIMARY KEY, Nombre VARCHAR(10
 CREATE TABLE ObjetoSAP (Nombre VARCHAR(100) PRIMARY KEY, TipoDIAPI VARCHAR(100) NOT NULL);
 CREATE TABLE `@HEIN_CORRESPONDENCIA` (Code VARCHAR(50) PRIMARY KEY, Name VARCHAR(100), Correspondencia VARCHAR(254));
 
+-- Synchronizations: state 2 is the started one (at most one synchronization at a time)
+CREATE TABLE EstadoSincronizacion (Codigo INT PRIMARY KEY, Nombre VARCHAR(30) NOT NULL);
+CREATE TABLE Sincronizacion (Codigo INT AUTO_INCREMENT PRIMARY KEY, Nombre VARCHAR(100) NOT NULL UNIQUE,
+    Descripcion VARCHAR(255), Sentido VARCHAR(30), OrigenDatos INT, Estado INT);
+CREATE TABLE RelacionObjeto (Codigo INT AUTO_INCREMENT PRIMARY KEY, Sincronizacion INT NOT NULL, ObjetoSAP INT NOT NULL,
+    ObjetoFuente INT, Adicionar BOOLEAN NOT NULL, Actualizar BOOLEAN NOT NULL, Borrar BOOLEAN NOT NULL, Estado BOOLEAN NOT NULL);
+CREATE TABLE RelacionPropiedad (Codigo INT AUTO_INCREMENT PRIMARY KEY, RelacionObjeto INT NOT NULL, PropiedadSAP INT NOT NULL,
+    PropiedadFuente INT, ValorDefecto VARCHAR(255), Estado BOOLEAN NOT NULL, Obligatorio VARCHAR(10));
+
+-- Log of the synchronized objects, with the keys of each entry
+CREATE TABLE Log (Codigo INT AUTO_INCREMENT PRIMARY KEY, Nombre VARCHAR(100), Resultado BOOLEAN NOT NULL,
+    Comentario VARCHAR(1000), Sincronizacion INT, Objeto VARCHAR(100), Operacion VARCHAR(20), Sentido VARCHAR(30),
+    Fecha DATETIME NOT NULL);
+CREATE TABLE LlaveLog (Codigo INT AUTO_INCREMENT PRIMARY KEY, Nombre VARCHAR(100), Valor VARCHAR(255), Log INT NOT NULL);
+
 INSERT INTO TipoObjeto (Nombre) VALUES ('Objeto'), ('TablaUsuario'), ('Tabla');
 INSERT INTO TipoPropiedad (Nombre) VALUES ('Propiedad'), ('Columna'), ('CampoUsuario'), ('Objeto');
 INSERT INTO OrigenObjeto (Codigo, Nombre, OrigenDatos) VALUES (1, 'SAP', NULL);
 INSERT INTO ObjetoSAP (Nombre, TipoDIAPI) VALUES ('oBusinessPartners', 'BusinessPartners'), ('oInvoices', 'Documents'),
     ('oItems', 'Items'), ('oOrders', 'Documents');
+INSERT INTO EstadoSincronizacion (Codigo, Nombre) VALUES (1, 'Detenida'), (2, 'Iniciada');
 
 -- An object with its kind's name and its full name: the DI API type name for an SAP object, else the kind's name
 CREATE VIEW VistaObjeto AS
@@ -208,6 +224,194 @@ END$$
 CREATE PROCEDURE pau_Buscar_Relacion(IN NOMBRE VARCHAR(100))
 BEGIN
     SELECT s.TipoDIAPI FROM ObjetoSAP s WHERE s.Nombre = NOMBRE;
+END$$
+
+CREATE PROCEDURE pau_ConsultarArbolSincronizacion()
+BEGIN
+    SELECT s.Codigo, s.Nombre, e.Nombre, o.Nombre, o.Nivel, pa.Nombre, f.Nombre
+    FROM Sincronizacion s LEFT JOIN EstadoSincronizacion e ON e.Codigo = s.Estado
+    LEFT JOIN RelacionObjeto r ON r.Sincronizacion = s.Codigo
+    LEFT JOIN Objeto o ON o.Codigo = r.ObjetoSAP
+    LEFT JOIN Objeto pa ON pa.Codigo = o.Padre
+    LEFT JOIN Objeto f ON f.Codigo = r.ObjetoFuente
+    ORDER BY s.Nombre, o.Nivel, r.Codigo;
+END$$
+
+CREATE PROCEDURE pau_Crear_Sincronizacion(IN CODIGOENTRADA VARCHAR(8), IN NOMBRE VARCHAR(100), IN DESCRIPCION VARCHAR(255),
+    IN SENTIDO VARCHAR(30), IN FUENTE VARCHAR(8), IN ESTADO VARCHAR(8), OUT CODIGO INT, OUT ENCONTRADO INT)
+BEGIN
+    SET CODIGO = NULLIF(CODIGOENTRADA, '');
+    IF EXISTS (SELECT 1 FROM Sincronizacion s WHERE s.Nombre = NOMBRE AND (CODIGO IS NULL OR s.Codigo <> CODIGO)) THEN
+        SET ENCONTRADO = 1;
+    ELSEIF CODIGO IS NULL THEN
+        INSERT INTO Sincronizacion (Nombre, Descripcion, Sentido, OrigenDatos, Estado)
+        VALUES (NOMBRE, DESCRIPCION, SENTIDO, NULLIF(FUENTE, ''), ESTADO);
+        SET CODIGO = LAST_INSERT_ID(), ENCONTRADO = 0;
+    ELSE
+        UPDATE Sincronizacion s SET s.Nombre = NOMBRE, s.Descripcion = DESCRIPCION, s.Sentido = SENTIDO, s.OrigenDatos = NULLIF(FUENTE, '')
+        WHERE s.Codigo = CODIGO;
+        SET ENCONTRADO = 0;
+    END IF;
+END$$
+
+CREATE PROCEDURE pau_Borrar_Relacion_Objeto(IN SINCRONIZACION VARCHAR(8))
+BEGIN
+    DELETE p FROM RelacionPropiedad p JOIN RelacionObjeto r ON r.Codigo = p.RelacionObjeto WHERE r.Sincronizacion = SINCRONIZACION;
+    DELETE FROM RelacionObjeto WHERE RelacionObjeto.Sincronizacion = SINCRONIZACION;
+END$$
+
+CREATE PROCEDURE pau_Crear_Relacion_Objeto(IN SINCRONIZACION VARCHAR(8), IN OBJETOSAP VARCHAR(8), IN OBJETOFUENTE VARCHAR(8),
+    IN ADICIONAR BOOLEAN, IN ACTUALIZAR BOOLEAN, IN BORRAR BOOLEAN, IN ESTADO BOOLEAN, OUT CODIGO VARCHAR(8))
+BEGIN
+    INSERT INTO RelacionObjeto (Sincronizacion, ObjetoSAP, ObjetoFuente, Adicionar, Actualizar, Borrar, Estado)
+    VALUES (SINCRONIZACION, OBJETOSAP, NULLIF(OBJETOFUENTE, ''), ADICIONAR, ACTUALIZAR, BORRAR, ESTADO);
+    SET CODIGO = LAST_INSERT_ID();
+END$$
+
+CREATE PROCEDURE pau_Crear_Relacion_Propiedad(IN PROPIEDADSAP VARCHAR(8), IN PROPIEDADFUENTE VARCHAR(8),
+    IN SINCRONIZACIONOBJETO VARCHAR(8), IN VALORDEFECTO VARCHAR(255), IN ESTADO BOOLEAN, IN OBLIGATORIO VARCHAR(10))
+BEGIN
+    INSERT INTO RelacionPropiedad (RelacionObjeto, PropiedadSAP, PropiedadFuente, ValorDefecto, Estado, Obligatorio)
+    VALUES (SINCRONIZACIONOBJETO, PROPIEDADSAP, NULLIF(PROPIEDADFUENTE, ''), VALORDEFECTO, ESTADO, OBLIGATORIO);
+END$$
+
+CREATE PROCEDURE pau_Consultar_Sincronizacion(IN SINCRONIZACION VARCHAR(100))
+BEGIN
+    SELECT s.Codigo, s.Descripcion, s.Estado, s.Sentido, s.OrigenDatos, d.Nombre
+    FROM Sincronizacion s LEFT JOIN OrigenDatos d ON d.Codigo = s.OrigenDatos WHERE s.Nombre = SINCRONIZACION;
+END$$
+
+CREATE PROCEDURE pau_Consultar_Nombre_Estado(IN ESTADO VARCHAR(8), OUT NOMBRE VARCHAR(30))
+BEGIN
+    SET NOMBRE = (SELECT e.Nombre FROM EstadoSincronizacion e WHERE e.Codigo = ESTADO);
+END$$
+
+CREATE PROCEDURE pau_Consultar_Relacion_Objeto(IN SINCRONIZACION VARCHAR(8))
+BEGIN
+    SELECT r.Codigo, r.ObjetoSAP, r.ObjetoFuente, r.Adicionar, r.Actualizar, r.Borrar, r.Estado
+    FROM RelacionObjeto r JOIN Objeto o ON o.Codigo = r.ObjetoSAP
+    WHERE r.Sincronizacion = SINCRONIZACION ORDER BY o.Nivel, r.Codigo;
+END$$
+
+CREATE PROCEDURE Buscar_Relacion_Propiedades(IN CODIGORELACION VARCHAR(8))
+BEGIN
+    SELECT p.Codigo, rp.PropiedadFuente, rp.Estado, rp.Obligatorio, rp.ValorDefecto, rp.RelacionObjeto,
+           p.Nombre, p.Descripcion, p.Longitud, k.Nombre, t.Codigo, t.Nombre
+    FROM RelacionPropiedad rp JOIN Propiedad p ON p.Codigo = rp.PropiedadSAP
+    LEFT JOIN TipoPropiedad k ON k.Codigo = p.TipoPropiedad LEFT JOIN Tipo t ON t.Codigo = p.Tipo
+    WHERE rp.RelacionObjeto = CODIGORELACION ORDER BY rp.Codigo;
+END$$
+
+CREATE PROCEDURE pau_Borrar_Sincronizacion(IN SINCRONIZACION VARCHAR(100), OUT ESTADO INT)
+BEGIN
+    DECLARE codigoSincronizacion INT DEFAULT (SELECT s.Codigo FROM Sincronizacion s WHERE s.Nombre = SINCRONIZACION);
+    IF codigoSincronizacion IS NULL THEN
+        SET ESTADO = 0;
+    ELSE
+        CALL pau_Borrar_Relacion_Objeto(codigoSincronizacion);
+        DELETE FROM Sincronizacion WHERE Sincronizacion.Codigo = codigoSincronizacion;
+        SET ESTADO = 1;
+    END IF;
+END$$
+
+CREATE PROCEDURE pau_Consultar_Sincronizaciones_Busqueda(IN PARAMETRO VARCHAR(100), IN CRITERIO VARCHAR(30))
+BEGIN
+    SELECT s.Codigo AS `Código`, s.Nombre, s.Descripcion AS `Descripción`, s.Sentido, e.Nombre AS Estado, d.Nombre AS Fuente
+    FROM Sincronizacion s LEFT JOIN EstadoSincronizacion e ON e.Codigo = s.Estado LEFT JOIN OrigenDatos d ON d.Codigo = s.OrigenDatos
+    WHERE IFNULL(PARAMETRO, '') = ''
+       OR CASE CRITERIO WHEN 'Nombre' THEN s.Nombre WHEN 'Descripcion' THEN s.Descripcion WHEN 'Sentido' THEN s.Sentido
+                        WHEN 'Estado' THEN e.Nombre WHEN 'Fuente' THEN d.Nombre END LIKE CONCAT('%', PARAMETRO, '%')
+    ORDER BY s.Nombre;
+END$$
+
+CREATE PROCEDURE pau_Consultar_Sincronizaciones()
+BEGIN
+    SELECT s.Codigo, s.Nombre FROM Sincronizacion s ORDER BY s.Nombre;
+END$$
+
+CREATE PROCEDURE pau_Actualizar_Relacion_Objeto(IN CODIGO VARCHAR(8), IN ESTADO BOOLEAN)
+BEGIN
+    UPDATE RelacionObjeto r SET r.Estado = ESTADO WHERE r.Codigo = CODIGO;
+END$$
+
+CREATE PROCEDURE pau_Actualizar_Relacion_Propiedad(IN SINCRONIZACIONOBJETO VARCHAR(8), IN PROPIEDADSAP VARCHAR(8),
+    IN PROPIEDADFUENTE VARCHAR(8), IN ESTADO BOOLEAN)
+BEGIN
+    UPDATE RelacionPropiedad rp SET rp.Estado = ESTADO
+    WHERE rp.RelacionObjeto = SINCRONIZACIONOBJETO AND rp.PropiedadSAP = PROPIEDADSAP AND rp.PropiedadFuente = PROPIEDADFUENTE;
+END$$
+
+CREATE PROCEDURE pau_Actualizar_Estado_Sincronizacion(IN ESTADO VARCHAR(8), IN SINCRONIZACION VARCHAR(8), OUT ESTADOACTUALIZACION INT)
+BEGIN
+    IF NOT EXISTS (SELECT 1 FROM Sincronizacion s WHERE s.Codigo = SINCRONIZACION)
+       OR (ESTADO = 2 AND EXISTS (SELECT 1 FROM Sincronizacion s WHERE s.Estado = 2 AND s.Codigo <> SINCRONIZACION)) THEN
+        SET ESTADOACTUALIZACION = 1;
+    ELSE
+        UPDATE Sincronizacion s SET s.Estado = ESTADO WHERE s.Codigo = SINCRONIZACION;
+        SET ESTADOACTUALIZACION = 2;
+    END IF;
+END$$
+
+-- The started synchronization (SAP events): its active relations whose SAP object is named OBJETO
+-- and whose flag for the operation (Add, Update, Delete) is set
+CREATE VIEW VistaRelacionIniciada AS
+SELECT r.Codigo, s.Sentido, o.Nombre AS ObjetoSAP, f.Nombre AS ObjetoFuente, r.Adicionar, r.Actualizar, r.Borrar
+FROM RelacionObjeto r JOIN Sincronizacion s ON s.Codigo = r.Sincronizacion
+JOIN Objeto o ON o.Codigo = r.ObjetoSAP LEFT JOIN Objeto f ON f.Codigo = r.ObjetoFuente
+WHERE s.Estado = 2 AND r.Estado$$
+
+CREATE FUNCTION fau_Operacion_Permitida(OPERACION VARCHAR(20), ADICIONAR BOOLEAN, ACTUALIZAR BOOLEAN, BORRAR BOOLEAN)
+RETURNS BOOLEAN DETERMINISTIC
+RETURN (OPERACION = 'Add' AND ADICIONAR) OR (OPERACION = 'Update' AND ACTUALIZAR) OR (OPERACION = 'Delete' AND BORRAR)$$
+
+CREATE PROCEDURE pau_Consultar_Existencia_Sincronizacion_Activa(IN OBJETO VARCHAR(100), IN OPERACION VARCHAR(20), IN SENTIDO VARCHAR(30))
+BEGIN
+    SELECT COUNT(*) FROM VistaRelacionIniciada v
+    WHERE v.ObjetoSAP = OBJETO AND v.Sentido = SENTIDO AND fau_Operacion_Permitida(OPERACION, v.Adicionar, v.Actualizar, v.Borrar);
+END$$
+
+CREATE PROCEDURE pau_Consultar_Sincronizacion_Iniciada()
+BEGIN
+    SELECT s.Codigo, s.Descripcion, s.Nombre, s.Sentido, s.OrigenDatos, d.Nombre, s.Estado
+    FROM Sincronizacion s LEFT JOIN OrigenDatos d ON d.Codigo = s.OrigenDatos WHERE s.Estado = 2;
+END$$
+
+CREATE PROCEDURE pau_Consultar_Existencia_ReSincronizacion(IN OBJETO VARCHAR(100), IN OPERACION VARCHAR(20), IN SENTIDO VARCHAR(30))
+BEGIN
+    SELECT COUNT(*) FROM Log l JOIN Sincronizacion s ON s.Codigo = l.Sincronizacion AND s.Estado = 2
+    WHERE NOT l.Resultado AND l.Objeto = OBJETO AND l.Operacion = OPERACION AND l.Sentido = SENTIDO;
+END$$
+
+CREATE PROCEDURE pau_Obtener_Objeto_Correspondiente_Sincronizacion_Activa(IN NOMBRE VARCHAR(100), IN OPERACION VARCHAR(20))
+BEGIN
+    SELECT MIN(v.ObjetoFuente) FROM VistaRelacionIniciada v
+    WHERE v.ObjetoSAP = NOMBRE AND fau_Operacion_Permitida(OPERACION, v.Adicionar, v.Actualizar, v.Borrar);
+END$$
+
+CREATE PROCEDURE pau_Almacenar_Log(IN NOMBRE VARCHAR(100), IN RESULTADO BOOLEAN, IN COMENTARIO VARCHAR(1000),
+    IN SINCRONIZACION VARCHAR(8), IN OBJETO VARCHAR(100), IN OPERACION VARCHAR(20), IN SENTIDO VARCHAR(30), OUT CODIGO VARCHAR(8))
+BEGIN
+    INSERT INTO Log (Nombre, Resultado, Comentario, Sincronizacion, Objeto, Operacion, Sentido, Fecha)
+    VALUES (NOMBRE, RESULTADO, COMENTARIO, NULLIF(SINCRONIZACION, ''), OBJETO, OPERACION, SENTIDO, NOW());
+    SET CODIGO = LAST_INSERT_ID();
+END$$
+
+CREATE PROCEDURE pau_Almacenar_LlaveLog(IN NOMBRE VARCHAR(100), IN VALOR VARCHAR(255), IN LOG VARCHAR(8))
+BEGIN
+    INSERT INTO LlaveLog (Nombre, Valor, Log) VALUES (NOMBRE, VALOR, LOG);
+END$$
+
+CREATE PROCEDURE pau_Consultar_Log(IN OBJETO VARCHAR(100), IN FECHAINICIAL VARCHAR(10), IN FECHAFINAL VARCHAR(10),
+    IN SINCRONIZACION VARCHAR(8), IN ESTADO BOOLEAN)
+BEGIN
+    SELECT l.Codigo, l.Nombre, l.Resultado, l.Comentario, l.Sincronizacion, l.Objeto, l.Operacion, l.Sentido, l.Fecha
+    FROM Log l
+    WHERE (IFNULL(OBJETO, '') = '' OR l.Objeto = OBJETO)
+      AND (IFNULL(FECHAINICIAL, '') = '' OR DATE(l.Fecha) >= FECHAINICIAL)
+      AND (IFNULL(FECHAFINAL, '') = '' OR DATE(l.Fecha) <= FECHAFINAL)
+      AND (IFNULL(SINCRONIZACION, '') = '' OR l.Sincronizacion = SINCRONIZACION)
+      AND l.Resultado = ESTADO
+    ORDER BY l.Fecha, l.Codigo;
 END$$
 
 DELIMITER ;

@@ -190,6 +190,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
             // try catch
             try
             {
+                BaseDeDatos = DatabaseFactory.CreateDatabase();
                 DbCommand comando = BaseDeDatos.GetStoredProcCommand("pau_Consultar_Sincronizacion");
                 BaseDeDatos.AddInParameter(comando, "@SINCRONIZACION", DbType.String, unaSincronizacion.Nombre);
                 IDataReader misDatos = BaseDeDatos.ExecuteReader(comando);
@@ -230,6 +231,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
             DbCommand comando;
             int borrado=0;
             try {
+                BaseDeDatos = DatabaseFactory.CreateDatabase();
                 comando = BaseDeDatos.GetStoredProcCommand("pau_Borrar_Sincronizacion");
                 BaseDeDatos.AddInParameter(comando, "@SINCRONIZACION", DbType.String, unaSincronizacion.Nombre);
                 BaseDeDatos.AddOutParameter(comando, "@ESTADO", DbType.Int32, 2);
@@ -249,6 +251,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
             {
                 DbCommand comando = null;
                 DataSet misDatos = null;
+                BaseDeDatos = DatabaseFactory.CreateDatabase();
 
                 comando = BaseDeDatos.GetStoredProcCommand("pau_Consultar_Sincronizaciones_Busqueda");
                 BaseDeDatos.AddInParameter(comando, "@PARAMETRO", DbType.String, unParametro);
@@ -273,6 +276,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
             String nombreEstado="";
 
             try {
+                BaseDeDatos = DatabaseFactory.CreateDatabase();
                 comando = BaseDeDatos.GetStoredProcCommand("pau_Consultar_Nombre_Estado");
                 BaseDeDatos.AddInParameter(comando, "@ESTADO", DbType.String, unaSincronizacionVO.Estado);
                 BaseDeDatos.AddOutParameter(comando, "@NOMBRE", DbType.String, 30);
@@ -292,6 +296,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
 
             try
             {
+                BaseDeDatos = DatabaseFactory.CreateDatabase();
                 comando = BaseDeDatos.GetStoredProcCommand("pau_Consultar_Sincronizaciones");
                 misDatos = BaseDeDatos.ExecuteReader(comando);
             }
@@ -335,6 +340,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
             String estadoActualizacion = "1";
 
             try {
+                BaseDeDatos = DatabaseFactory.CreateDatabase();
                 comando = BaseDeDatos.GetStoredProcCommand("pau_Actualizar_Estado_Sincronizacion");
                 BaseDeDatos.AddInParameter(comando, "@ESTADO", DbType.String, unaSincronizacion.Estado);
                 BaseDeDatos.AddInParameter(comando, "@SINCRONIZACION", DbType.String, unaSincronizacion.Codigo);
