@@ -48,16 +48,15 @@ public class TipoPropiedadTests
     [Fact]
     public void LaCadenaCompletaDaElTipoDeCadaDependiente()
     {
-        TipoPropiedadVO socio = new TipoPropiedadVO();
-        socio.Nombre = "BusinessPartners";
-        socio.Tipo.Nombre = typeof(SAPbobsCOM.BusinessPartners).AssemblyQualifiedName;
+        TipoPropiedadVO documento = new TipoPropiedadVO();
+        documento.Nombre = "Documents";
+        documento.Tipo.Nombre = Documentos;
 
-        List<TipoPropiedadVO> dependientes = Controlador.ConsultarObjetosDependientesCadenaCompleta(socio).Lista;
+        List<TipoPropiedadVO> dependientes = Controlador.ConsultarObjetosDependientesCadenaCompleta(documento).Lista;
 
-        TipoPropiedadVO contactos = Assert.Single(dependientes);
-        Assert.Equal("BusinessPartners.ContactEmployees", contactos.Nombre);
-        Assert.Equal("ContactEmployees", contactos.Tipo.ExpresionRegular);
-        Assert.Equal(typeof(SAPbobsCOM.ContactEmployees).AssemblyQualifiedName, contactos.Tipo.Nombre);
-        Assert.Empty(contactos.Lista);
+        Assert.Equal(new[] { "Documents.Lines", "Documents.AddressExtension" }, dependientes.Select(d => d.Nombre));
+        Assert.Equal(new[] { "Document_Lines", "AddressExtension" }, dependientes.Select(d => d.Tipo.ExpresionRegular));
+        Assert.Equal(typeof(SAPbobsCOM.AddressExtension).AssemblyQualifiedName, dependientes[1].Tipo.Nombre);
+        Assert.All(dependientes, d => Assert.Empty(d.Lista));
     }
 }
