@@ -14,7 +14,7 @@ public class SincronizacionTests
     /// Stores a synchronization of SAP's invoices and their lines with two tables of a new data source,
     /// built as a caller builds it from CargarObjetos, ConsultarPropiedades and ConsultarObjetosDependientes.
     /// </summary>
-    private static SincronizacionVO Almacenar(string descripcion = "Facturas de SAP")
+    private static SincronizacionVO Almacenar()
     {
         string nombreOrigen = Datos.Unico("origen");
         Assert.True(Controlador.CrearOrigenDatos(Datos.Origen(nombreOrigen, "DSN=ventas;",
@@ -32,7 +32,7 @@ public class SincronizacionTests
 
         SincronizacionVO sincronizacion = new SincronizacionVO();
         sincronizacion.Nombre = Datos.Unico("sincronizacion");
-        sincronizacion.Descripcion = descripcion;
+        sincronizacion.Descripcion = "Facturas de SAP";
         sincronizacion.Sentido = Sentido;
         sincronizacion.Estado = "1";
         sincronizacion.FuenteDatos = origen;
@@ -112,9 +112,10 @@ public class SincronizacionTests
     public void UnaSegundaSincronizacionDelMismoNombreNoSeAlmacena()
     {
         SincronizacionVO primera = Almacenar();
-        SincronizacionVO segunda = Almacenar("Otra");
+        SincronizacionVO segunda = new SincronizacionVO();
         segunda.Nombre = primera.Nombre;
-        segunda.Codigo = "";
+        segunda.Descripcion = "Otra";
+        segunda.Estado = "1";
 
         Assert.Equal("1", Controlador.AlmacenarSincronizacion(segunda));
 

@@ -15,10 +15,6 @@ namespace Microsoft.Practices.EnterpriseLibrary.Data
         {
             DatabaseSettings configuracion = (DatabaseSettings)ConfigurationManager.GetSection(DatabaseSettings.SectionName);
             ConnectionStringSettings cadena = ConfigurationManager.ConnectionStrings[configuracion.DefaultDatabase];
-            if (cadena == null)
-            {
-                throw new ConfigurationErrorsException("No connection string named '" + configuracion.DefaultDatabase + "'.");
-            }
             return new Database(cadena.ConnectionString, DbProviderFactories.GetFactory(cadena.ProviderName));
         }
     }

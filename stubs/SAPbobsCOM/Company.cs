@@ -121,10 +121,6 @@ namespace SAPbobsCOM
 
         internal List<object[]> Consultar(string sql, string tabla)
         {
-            if (conexion == null)
-            {
-                throw new InvalidOperationException("The company is not connected.");
-            }
             List<object[]> filas = new List<object[]>();
             using (MySqlCommand comando = new MySqlCommand(sql, conexion))
             {
@@ -253,10 +249,6 @@ namespace SAPbobsCOM
 
         public Field Item(int Index)
         {
-            if (Index != 0)
-            {
-                throw new ArgumentOutOfRangeException("Index");
-            }
             return campo;
         }
     }
