@@ -125,6 +125,15 @@ public class OrigenDatosTests
         Assert.Equal("secreta", Controlador.ObtenerContraseñaOrigenDatos(guardado));
         Assert.Equal("lector", Controlador.ObtenerUsuarioOrigenDatos(registrado));
         Assert.Equal("", Controlador.ObtenerContraseñaOrigenDatos(registrado));
+
+        OrigenDatosVO conMasAjustes = new OrigenDatosVO();
+        conMasAjustes.Nombre = CrearOrigen("DSN=ventas;UID=vendedor;PWD=secreta;Port=3306;");
+        OrigenDatosVO sinCredenciales = new OrigenDatosVO();
+        sinCredenciales.Nombre = CrearOrigen("DSN=ventas;");
+        Assert.Equal("vendedor", Controlador.ObtenerUsuarioOrigenDatos(conMasAjustes));
+        Assert.Equal("secreta", Controlador.ObtenerContraseñaOrigenDatos(conMasAjustes));
+        Assert.Equal("", Controlador.ObtenerUsuarioOrigenDatos(sinCredenciales));
+        Assert.Equal("", Controlador.ObtenerContraseñaOrigenDatos(sinCredenciales));
     }
 
     [Fact]

@@ -484,6 +484,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 {
                     ObjetoVO unObjeto = new ObjetoVO();
                     unObjeto.Nombre = fila.ItemArray.GetValue(fila.Table.Columns["TABLE_NAME"].Ordinal).ToString();
+                    if (unosObjetos.ContainsKey(unObjeto.Nombre)) continue;
 
                     if (origenTemp != null)
                     {
@@ -495,6 +496,8 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                         }
                     }
 
+                    restrictions[0] = fila.ItemArray.GetValue(fila.Table.Columns["TABLE_CAT"].Ordinal) as String;
+                    restrictions[1] = fila.ItemArray.GetValue(fila.Table.Columns["TABLE_SCHEM"].Ordinal) as String;
                     restrictions[2] = unObjeto.Nombre;
                     System.Data.DataTable propiedadesTable = conn.GetSchema(System.Data.Odbc.OdbcMetaDataCollectionNames.Columns, restrictions);
                     foreach (DataRow fila2 in propiedadesTable.Rows)
@@ -555,21 +558,17 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 
                 if (origenTemp == null)
                 {
-                    RegistryKey hklm = Registry.CurrentUser;
-                    hklm = hklm.OpenSubKey("Software");
-                    hklm = hklm.OpenSubKey("ODBC");
-                    hklm = hklm.OpenSubKey("ODBC.INI");
-                    hklm = hklm.OpenSubKey(unOrigenDatos.Nombre);
+                    RegistryKey hklm = Registry.CurrentUser.OpenSubKey(@"Software\ODBC\ODBC.INI\" + unOrigenDatos.Nombre);
 
                     usuario = hklm.GetValue("LastUser", "").ToString();
                     hklm.Close();
                 }
                 else
                 {
-                    Regex r = new Regex(@"UID=.+;P");
+                    Regex r = new Regex(@"UID=([^;]*)");
                     Match m = r.Match(origenTemp.CadenaConexion);
 
-                    usuario = m.Value.Substring(4, m.Value.Length - 6);
+                    usuario = m.Groups[1].Value;
                 }
 
                 return usuario;
@@ -600,10 +599,10 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 }
                 else
                 {
-                    Regex r = new Regex(@"PWD=.+;");
+                    Regex r = new Regex(@"PWD=([^;]*)");
                     Match m = r.Match(origenTemp.CadenaConexion);
 
-                    usuario = m.Value.Substring(4, m.Value.Length - 5);
+                    usuario = m.Groups[1].Value;
                 }
 
                 return usuario;
@@ -624,7 +623,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
             try
             {
                 //Consultar origenes registrados en el sistema
-                RegistryKey hklm = Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("ODBC").OpenSubKey("ODBC.INI");
+                RegistryKey hklm = Registry.CurrentUser.OpenSubKey(@"Software\ODBC\ODBC.INI");
                 String[] names = hklm.GetSubKeyNames();
                 List<String> origenes = new List<string>();
                 foreach (String name in names)
@@ -678,11 +677,12 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 
                 if(temporigen == null)
                 {
-                    RegistryKey hklm = Registry.CurrentUser.OpenSubKey("Software").OpenSubKey("ODBC").OpenSubKey("ODBC.INI");
+                    RegistryKey hklm = Registry.CurrentUser.OpenSubKey(@"Software\ODBC\ODBC.INI");
                     RegistryKey subkey = hklm.OpenSubKey("ODBC Data Sources");
                     Object unastring = subkey.GetValue(unOrigenDatos.Nombre, "");
                     Object unastring2;
                     Object unastring3;
+                    subkey.Close();
                     subkey = hklm.OpenSubKey(unOrigenDatos.Nombre);
 
                     unastring2 = subkey.GetValue("Server", "");
