@@ -43,7 +43,21 @@ public class TipoPropiedadTests
         Assert.Equal(typeof(SAPbobsCOM.Document_Lines).AssemblyQualifiedName, dependientes[0].Tipo.Nombre);
         Assert.Equal("Document_Lines", dependientes[0].Tipo.NombrePropiedad);
         Assert.All(dependientes, d => Assert.Equal("Objeto", d.TipoPropiedad));
+
+        TipoPropiedadVO pedido = new TipoPropiedadVO();
+        pedido.Nombre = "Pedido";
+        pedido.Tipo.Nombre = typeof(Pedido).AssemblyQualifiedName;
+        Assert.Equal(new[] { false, false }, Controlador.ConsultarObjetosDependientes(pedido).Lista.Select(d => d.EsLineas));
     }
+
+    // Shaped as the DI API shapes its objects, with value-type properties that no interface matches.
+    public interface IPedido
+    {
+        bool Cerrado { get; }
+        long Numero { get; }
+    }
+
+    public interface Pedido : IPedido { }
 
     [Fact]
     public void LaCadenaCompletaDaElTipoDeCadaDependiente()

@@ -224,7 +224,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
             }
             catch (Exception ex)
             {
-                throw new Exception();
+                throw;
             }
         }
         #endregion
@@ -454,7 +454,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
             }
             catch (Exception ex)
             {
-                throw new Exception();
+                throw;
             }
             return cantidadRegistro;
         }
@@ -595,7 +595,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
             }
             catch (Exception ex)
             {
-                throw new Exception();
+                throw;
             }
             return unaSincronizacion;
         }
@@ -623,7 +623,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
             }
             catch (Exception ex)
             {
-                throw new Exception();
+                throw;
             }
             return cantidadRegistro;
         }

@@ -138,7 +138,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
                 unaPropiedad.Codigo = BaseDeDatos.GetParameterValue(comando, "@CODIGO").ToString();
             }
             catch (Exception){
-                throw new Exception();
+                throw;
             }
             return unaPropiedad;
         }
@@ -158,7 +158,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
                     BaseDeDatos.ExecuteNonQuery(unComando, unaTransaccion);
             }
             catch (Exception){
-                throw new Exception();
+                throw;
             }
         }
 

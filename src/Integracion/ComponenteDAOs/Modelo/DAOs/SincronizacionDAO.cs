@@ -33,7 +33,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
                 return basededatos.ExecuteReader(CommandType.StoredProcedure, "pau_ConsultarArbolSincronizacion");
             } catch (Exception) {
                 // atrapa la exception
-                throw new Exception();
+                throw;
             }
 
 
@@ -163,7 +163,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
 
                 }//fin por objetos
             } catch (Exception ex) {
-                throw new Exception();
+                throw;
             }
            
             return estado;
@@ -180,7 +180,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
                 BaseDeDatos.ExecuteNonQuery(comando, unaTransaccion);
             } catch (Exception ex) {
                 // atrapa la exception
-                throw new Exception();
+                throw;
             }
 
         }
@@ -219,7 +219,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
             catch (Exception)
             {
                 // atrapa la exception
-                throw new Exception();
+                throw;
             }
 
 
@@ -239,7 +239,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
                 borrado = Convert.ToInt32(BaseDeDatos.GetParameterValue(comando, "@ESTADO").ToString());
             } catch (Exception ex) {
                 //Lanza la exception
-                throw new Exception();
+                throw;
             }
             return borrado;
         }//fin borrar sincronizacion
@@ -266,7 +266,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
             catch (Exception)
             {
                 // atrapa la exception
-                throw new Exception();
+                throw;
             }
         }
 
@@ -283,7 +283,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
                 BaseDeDatos.ExecuteNonQuery(comando);
                 nombreEstado = BaseDeDatos.GetParameterValue(comando, "@NOMBRE").ToString();
             } catch (Exception) {
-                throw new Exception();
+                throw;
             }
             return nombreEstado;
 
@@ -302,7 +302,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
             }
             catch (Exception)
             {
-                throw new Exception();
+                throw;
             }
 
             return misDatos;
@@ -324,12 +324,12 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
                         transaccion.Commit();
                     } catch (Exception) {
                         transaccion.Rollback();
-                        throw new Exception();
+                        throw;
                     } 
                 }
 
             } catch (Exception) {
-                throw new Exception();
+                throw;
             }
             
 
@@ -349,7 +349,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
                 BaseDeDatos.ExecuteNonQuery(comando);
                 estadoActualizacion = BaseDeDatos.GetParameterValue(comando, "@ESTADOACTUALIZACION").ToString();
             } catch (Exception) {
-                throw new Exception();
+                throw;
             }
             return estadoActualizacion;
         }//Fin actualizar estado sincronizacion

@@ -98,7 +98,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
             }
             catch (Exception e)
             {
-                throw new Exception();
+                throw;
             }
 
             finally
@@ -128,7 +128,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
             }
             catch (Exception ex)
             {
-                throw new Exception();
+                throw;
             }
             return unObjeto;
         }

@@ -44,7 +44,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
             }
             catch (Exception ex)
             {
-                throw new Exception();
+                throw;
             }
             return lista;
         }
@@ -120,7 +120,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
             }
             catch (Exception ex)
             {
-                throw new Exception();
+                throw;
             }
             return miObjetoPropiedad;
         }

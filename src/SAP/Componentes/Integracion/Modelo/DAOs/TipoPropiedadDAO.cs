@@ -68,7 +68,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
             }
             catch (Exception)
             {
-                throw new Exception();
+                throw;
             }
             return unaLista;
         }
@@ -95,7 +95,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
             }
             catch (Exception)
             {
-                throw new Exception();
+                throw;
             }
             finally
             {
@@ -211,7 +211,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                             unaPropiedad.Nombre = unObjeto.Nombre + "." + PropiedadInterfaz.Name;
                             unaPropiedad.Tipo.NombrePropiedad = PropiedadInterfaz.PropertyType.Name;
                             MethodInfo test = Type.GetType(PropiedadInterfaz.PropertyType.AssemblyQualifiedName).
-                            GetInterface("I" + PropiedadInterfaz.PropertyType.Name).GetMethod("SetCurrentLine");
+                            GetInterface("I" + PropiedadInterfaz.PropertyType.Name)?.GetMethod("SetCurrentLine");
                             unaPropiedad.EsLineas = test == null ? false : true; 
                             unaPropiedad.Tipo.Nombre = PropiedadInterfaz.PropertyType.AssemblyQualifiedName;
                             unaPropiedad.TipoPropiedad = TipoPropiedadVO.TiposObjetos.Objeto.ToString();

@@ -36,7 +36,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
                     try {
                         BaseDeDatos = DatabaseFactory.CreateDatabase();                        
                         DbCommand comando = BaseDeDatos.GetStoredProcCommand("pau_Almacenar_Log");
-                        BaseDeDatos.AddInParameter(comando, "@NOMBRE", DbType.String, unLog.Objeto);
+                        BaseDeDatos.AddInParameter(comando, "@NOMBRE", DbType.String, unLog.Nombre);
                         BaseDeDatos.AddInParameter(comando, "@RESULTADO", DbType.String, unLog.Resultado);
                         BaseDeDatos.AddInParameter(comando, "@COMENTARIO", DbType.String, unLog.Comentario);
                         BaseDeDatos.AddInParameter(comando, "@SINCRONIZACION", DbType.String, unLog.Sincronizacion);
