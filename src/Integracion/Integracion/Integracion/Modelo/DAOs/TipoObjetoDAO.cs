@@ -87,6 +87,10 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 while (misTablas.Count>numeroTablas)
                 {
                      tipoObjeto = new TipoObjetoVO();
+                    if (esquema != null)
+                    {
+                        Marshal.ReleaseComObject(esquema);
+                    }
                     esquema = misTablas.Item(numeroTablas);
                     tipoObjeto.Nombre = esquema.TableName;
                     tipoObjeto.NombreCompleto = TipoObjetoVO.TiposObjetos.TablaUsuario.ToString();

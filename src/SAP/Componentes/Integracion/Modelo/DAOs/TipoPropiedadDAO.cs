@@ -80,6 +80,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
             SBObob unObjetoSBO = (SBObob)ConexionVO.Compania.GetBusinessObject(BoObjectTypes.BoBridge);
             try
             {
+                System.Runtime.InteropServices.Marshal.ReleaseComObject(unRecordSet);
                 unRecordSet = unObjetoSBO.GetTableFieldList("@" + unObjeto.Nombre);
                 unRecordSet.MoveFirst();
                 while (!unRecordSet.EoF)
