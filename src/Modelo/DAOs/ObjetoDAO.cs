@@ -354,10 +354,10 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                         objeto.Adicionar = objetoPadre.Adicionar;
                         objeto.Borrar = objetoPadre.Borrar;
 
-                        String[] unPadre = objetoPadre.TipoObjeto.TipoObjeto.Split('.');
-                        String[] objetopadre = objeto.Nombre.Split('.');
-                        objetopadre[0] = unPadre[0];
-                        String unTipo = String.Join(".", objetopadre);
+                        String[] partesTipoPadre = objetoPadre.TipoObjeto.TipoObjeto.Split('.');
+                        String[] partesNombre = objeto.Nombre.Split('.');
+                        partesNombre[0] = partesTipoPadre[0];
+                        String unTipo = String.Join(".", partesNombre);
                         objeto.TipoObjeto.TipoObjeto = unTipo;
                         objeto.NombreCompleto = CalcularAssemblyDependientes(objeto, objetoPadre);
 
@@ -376,13 +376,13 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
         /// <returns></returns>
         public static String CalcularAssembly(ObjetoVO unObjeto)
         {
-            Module[] m1 = Assembly.Load(AssemblyName.GetAssemblyName(ConfigurationManager.AppSettings["DI-API"])).GetModules();
+            Module[] modulos = Assembly.Load(AssemblyName.GetAssemblyName(ConfigurationManager.AppSettings["DI-API"])).GetModules();
 
-            Module unModulo = m1[0];
+            Module unModulo = modulos[0];
 
             String assemblyQualifiedName = "";
 
-            if (m1.Length > 0)
+            if (modulos.Length > 0)
             {
                 foreach (Type unTipo in unModulo.GetTypes())
                 {

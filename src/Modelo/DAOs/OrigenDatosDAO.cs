@@ -558,10 +558,10 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 
                 if (origenTemp == null)
                 {
-                    RegistryKey hklm = Registry.CurrentUser.OpenSubKey(@"Software\ODBC\ODBC.INI\" + unOrigenDatos.Nombre);
+                    RegistryKey hkcu = Registry.CurrentUser.OpenSubKey(@"Software\ODBC\ODBC.INI\" + unOrigenDatos.Nombre);
 
-                    usuario = hklm.GetValue("LastUser", "").ToString();
-                    hklm.Close();
+                    usuario = hkcu.GetValue("LastUser", "").ToString();
+                    hkcu.Close();
                 }
                 else
                 {
@@ -591,21 +591,21 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 OrigenDatosVO origenTemp = new OrigenDatosVO();
                 origenTemp.Nombre = unOrigenDatos.Nombre;
                 origenTemp = BuscarOrigenDatos(origenTemp);
-                String usuario;
+                String contraseña;
 
                 if (origenTemp == null)
                 {
-                    usuario = "";
+                    contraseña = "";
                 }
                 else
                 {
                     Regex r = new Regex(@"PWD=([^;]*)");
                     Match m = r.Match(origenTemp.CadenaConexion);
 
-                    usuario = m.Groups[1].Value;
+                    contraseña = m.Groups[1].Value;
                 }
 
-                return usuario;
+                return contraseña;
             }
             catch (Exception ex)
             {
@@ -623,23 +623,23 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
             try
             {
                 //Consultar origenes registrados en el sistema
-                RegistryKey hklm = Registry.CurrentUser.OpenSubKey(@"Software\ODBC\ODBC.INI");
-                String[] names = hklm.GetSubKeyNames();
+                RegistryKey hkcu = Registry.CurrentUser.OpenSubKey(@"Software\ODBC\ODBC.INI");
+                String[] names = hkcu.GetSubKeyNames();
                 List<String> origenes = new List<string>();
                 foreach (String name in names)
                 {
-                    RegistryKey hklmSubKey = hklm.OpenSubKey(name);
-                    if (hklmSubKey.SubKeyCount == 0)
+                    RegistryKey hkcuSubKey = hkcu.OpenSubKey(name);
+                    if (hkcuSubKey.SubKeyCount == 0)
                     {
-                        Object temp = hklmSubKey.GetValue("LastUser");
+                        Object temp = hkcuSubKey.GetValue("LastUser");
                         if (temp != null)
                         {
                             origenes.Add(name);
                         }
                     }
-                    hklmSubKey.Close();
+                    hkcuSubKey.Close();
                 }
-                hklm.Close();
+                hkcu.Close();
 
 
                 //Consultar origenes almacenados en el repositorio
@@ -677,20 +677,20 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 
                 if(temporigen == null)
                 {
-                    RegistryKey hklm = Registry.CurrentUser.OpenSubKey(@"Software\ODBC\ODBC.INI");
-                    RegistryKey subkey = hklm.OpenSubKey("ODBC Data Sources");
-                    Object unastring = subkey.GetValue(unOrigenDatos.Nombre, "");
-                    Object unastring2;
-                    Object unastring3;
+                    RegistryKey hkcu = Registry.CurrentUser.OpenSubKey(@"Software\ODBC\ODBC.INI");
+                    RegistryKey subkey = hkcu.OpenSubKey("ODBC Data Sources");
+                    Object unDriver = subkey.GetValue(unOrigenDatos.Nombre, "");
+                    Object unServidor;
+                    Object unaBaseDatos;
                     subkey.Close();
-                    subkey = hklm.OpenSubKey(unOrigenDatos.Nombre);
+                    subkey = hkcu.OpenSubKey(unOrigenDatos.Nombre);
 
-                    unastring2 = subkey.GetValue("Server", "");
-                    unastring3 = subkey.GetValue("Database", "");
+                    unServidor = subkey.GetValue("Server", "");
+                    unaBaseDatos = subkey.GetValue("Database", "");
 
-                    unOrigenDatos.CadenaConexion = "Driver={" + unastring.ToString() + "};Server="+ unastring2.ToString() +";Database="+ unastring3.ToString() + ";";
+                    unOrigenDatos.CadenaConexion = "Driver={" + unDriver.ToString() + "};Server="+ unServidor.ToString() +";Database="+ unaBaseDatos.ToString() + ";";
                     
-                    hklm.Close();
+                    hkcu.Close();
                     subkey.Close();
                 }
                 return true;

@@ -147,13 +147,13 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
                     BaseDeDatos.AddInParameter(comandoRelacion, "@ESTADO", DbType.String, Convert.ToByte(objeto.Estado));
                     BaseDeDatos.AddOutParameter(comandoRelacion, "@CODIGO", DbType.String, 8);
                     BaseDeDatos.ExecuteNonQuery(comandoRelacion, unaTransaccion);
-                    string eee = BaseDeDatos.GetParameterValue(comandoRelacion, "@CODIGO").ToString();
+                    string codigoRelacion = BaseDeDatos.GetParameterValue(comandoRelacion, "@CODIGO").ToString();
                     
                     foreach (PropiedadVO propiedad in objeto.Propiedades.Values) {
                         comandoRelacion = BaseDeDatos.GetStoredProcCommand("pau_Crear_Relacion_Propiedad");
                         BaseDeDatos.AddInParameter(comandoRelacion, "@PROPIEDADSAP", DbType.String, propiedad.Codigo);
                         BaseDeDatos.AddInParameter(comandoRelacion, "@PROPIEDADFUENTE", DbType.String, propiedad.PropiedadAsociada.Codigo);
-                        BaseDeDatos.AddInParameter(comandoRelacion, "@SINCRONIZACIONOBJETO", DbType.String, eee);
+                        BaseDeDatos.AddInParameter(comandoRelacion, "@SINCRONIZACIONOBJETO", DbType.String, codigoRelacion);
                         BaseDeDatos.AddInParameter(comandoRelacion, "@VALORDEFECTO", DbType.String, propiedad.ValorDefecto);
                         BaseDeDatos.AddInParameter(comandoRelacion, "@ESTADO", DbType.String, propiedad.Estado);
                         BaseDeDatos.AddInParameter(comandoRelacion, "@OBLIGATORIO", DbType.String, propiedad.Obligatorio);

@@ -13,10 +13,10 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
         {
             try
             {
-                Type[] unaLista = Type.GetType(unObjeto).GetInterfaces();
-                foreach (Type unObjectoInterno in unaLista)
+                Type[] unasInterfaces = Type.GetType(unObjeto).GetInterfaces();
+                foreach (Type unaInterfaz in unasInterfaces)
                 {
-                    PropertyInfo[] unaListaPropiedades = unObjectoInterno.GetProperties();
+                    PropertyInfo[] unaListaPropiedades = unaInterfaz.GetProperties();
                     foreach (PropertyInfo PropiedadInterfaz in unaListaPropiedades)
                     {
                         if (PropiedadInterfaz.PropertyType.Name.Equals("UserFields"))
@@ -42,12 +42,12 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
         {
             TipoPropiedadVO unaPropiedad;
             List<TipoPropiedadVO> unaLista = new List<TipoPropiedadVO>();
-            Type[] unaListaDePropiedades;
+            Type[] unaListaDeInterfaces;
             try
             {
                 //Lista de todas las propiedades de la cabecera
-                unaListaDePropiedades = Type.GetType(unObjeto.NombreCompleto).GetInterfaces();
-                foreach (Type unaInterfaz in unaListaDePropiedades)
+                unaListaDeInterfaces = Type.GetType(unObjeto.NombreCompleto).GetInterfaces();
+                foreach (Type unaInterfaz in unaListaDeInterfaces)
                 {
                     //Filtrar por tipo y propiedades
                     PropertyInfo[] unaListaPropiedades = unaInterfaz.GetProperties();
@@ -146,13 +146,13 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
 
         public static TipoPropiedadVO ConsultarObjetosDependientesCadenaCompleta(TipoPropiedadVO unObjeto)
         {
-            Type[] unaListaDePropiedades;
+            Type[] unaListaDeInterfaces;
             int unContador = 0;
             //Lista de todas las propiedades de la cabecera
-            unaListaDePropiedades = Type.GetType(unObjeto.Tipo.Nombre).GetInterfaces();
+            unaListaDeInterfaces = Type.GetType(unObjeto.Tipo.Nombre).GetInterfaces();
             TipoPropiedadVO unaPropiedad;
-            bool unValor = true;
-            foreach (Type unaInterfaz in unaListaDePropiedades)
+            bool noEsEnum = true;
+            foreach (Type unaInterfaz in unaListaDeInterfaces)
             {
                 PropertyInfo[] unaListaPropiedades = unaInterfaz.GetProperties();
                 foreach (PropertyInfo PropiedadInterfaz in unaListaPropiedades)
@@ -163,10 +163,10 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                         {
                             if (PropiedadInterfaz.PropertyType.BaseType.Name.Equals("Enum"))
                             {
-                                unValor = false;
+                                noEsEnum = false;
                             }
                         }
-                        if (unValor)
+                        if (noEsEnum)
                         {
                             unaPropiedad = new TipoPropiedadVO();
                             unaPropiedad.Nombre = unObjeto.Nombre + "." + PropiedadInterfaz.Name;
@@ -177,7 +177,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                             ConsultarObjetosDependientesCadenaCompleta((TipoPropiedadVO)unObjeto.Lista[unContador]);
                             unContador++;
                         }
-                        unValor = true;
+                        noEsEnum = true;
                     }
                 }
             }
@@ -186,13 +186,13 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
 
         public static TipoPropiedadVO ConsultarObjetosDependientes(TipoPropiedadVO unObjeto)
         {
-            Type[] unaListaDePropiedades;
+            Type[] unaListaDeInterfaces;
             int unContador = 0;
             //Lista de todas las propiedades de la cabecera
-            unaListaDePropiedades = Type.GetType(unObjeto.Tipo.Nombre).GetInterfaces();
+            unaListaDeInterfaces = Type.GetType(unObjeto.Tipo.Nombre).GetInterfaces();
             TipoPropiedadVO unaPropiedad;
-            bool unValor = true;
-            foreach (Type unaInterfaz in unaListaDePropiedades)
+            bool noEsEnum = true;
+            foreach (Type unaInterfaz in unaListaDeInterfaces)
             {
                 PropertyInfo[] unaListaPropiedades = unaInterfaz.GetProperties();
                 foreach (PropertyInfo PropiedadInterfaz in unaListaPropiedades)
@@ -203,24 +203,24 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                         {
                             if (PropiedadInterfaz.PropertyType.BaseType.Name.Equals("Enum"))
                             {
-                                unValor = false;
+                                noEsEnum = false;
                             }
                         }
-                        if (unValor)
+                        if (noEsEnum)
                         {
                             unaPropiedad = new TipoPropiedadVO();
                             unaPropiedad.Nombre = unObjeto.Nombre + "." + PropiedadInterfaz.Name;
                             unaPropiedad.Tipo.NombrePropiedad = PropiedadInterfaz.PropertyType.Name;
-                            MethodInfo test = Type.GetType(PropiedadInterfaz.PropertyType.AssemblyQualifiedName).
+                            MethodInfo establecerLinea = Type.GetType(PropiedadInterfaz.PropertyType.AssemblyQualifiedName).
                             GetInterface("I" + PropiedadInterfaz.PropertyType.Name)?.GetMethod("SetCurrentLine");
-                            unaPropiedad.EsLineas = test == null ? false : true; 
+                            unaPropiedad.EsLineas = establecerLinea == null ? false : true; 
                             unaPropiedad.Tipo.Nombre = PropiedadInterfaz.PropertyType.AssemblyQualifiedName;
                             unaPropiedad.TipoPropiedad = TipoPropiedadVO.TiposObjetos.Objeto.ToString();
                             unObjeto.Lista.Add(unaPropiedad);
                             ConsultarObjetosDependientes((TipoPropiedadVO)unObjeto.Lista[unContador]);
                             unContador++;
                         }
-                        unValor = true;
+                        noEsEnum = true;
                     }
                 }
             }
