@@ -82,7 +82,6 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
         public static IDataReader ConsultarLog(LogVO unLog){
             try {
                 BaseDeDatos = DatabaseFactory.CreateDatabase();
-                BaseDeDatos = DatabaseFactory.CreateDatabase();
                 DbCommand comando = BaseDeDatos.GetStoredProcCommand("pau_Consultar_Log");
                 BaseDeDatos.AddInParameter(comando, "@OBJETO", DbType.String, unLog.Objeto);
                 BaseDeDatos.AddInParameter(comando, "@FECHAINICIAL", DbType.String, unLog.Fechainicial);

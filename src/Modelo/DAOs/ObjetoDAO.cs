@@ -72,8 +72,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 ObjetoVO objeto = new ObjetoVO();
                 objeto.Nombre = unObjeto.Nombre;
                 objeto.Codigo = unObjeto.Codigo;
-                Dictionary<String, PropiedadVO> propiedadesActuales = new Dictionary<String, PropiedadVO>();
-                propiedadesActuales = BuscarObjeto(objeto, unaTransaccion);
+                Dictionary<String, PropiedadVO> propiedadesActuales = BuscarObjeto(objeto, unaTransaccion);
 
                 if (objeto != null)
                 {
@@ -178,7 +177,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 BaseDeDatos = DatabaseFactory.CreateDatabase();
                 object codigoTipoObjeto = BaseDeDatos.ExecuteScalar(unaTransaccion,"pau_Obtener_Codigo_Tipo_Objeto", unObjeto.TipoObjeto.Nombre);
                 System.Data.Common.DbCommand cmd = BaseDeDatos.GetStoredProcCommand("pau_Objeto");
-                BaseDeDatos.AddInParameter(cmd, "@NOMBRE", DbType.String, unObjeto.Nombre); ;
+                BaseDeDatos.AddInParameter(cmd, "@NOMBRE", DbType.String, unObjeto.Nombre);
                 BaseDeDatos.AddInParameter(cmd, "@DESCRIPCION", DbType.String, unObjeto.Descripcion);
                 BaseDeDatos.AddInParameter(cmd, "@CODIGORIGEN", DbType.String, "1");
                 BaseDeDatos.AddInParameter(cmd, "@CODIGOTIPOBJETO", DbType.String, codigoTipoObjeto);
@@ -190,8 +189,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
 
                 foreach (PropiedadVO propiedad in unObjeto.Propiedades.Values)
                 {
-                    PropiedadVO propiedadCodigo=new PropiedadVO();
-                    propiedadCodigo = PropiedadDAO.CrearActualizarPropiedad(propiedad, unObjeto.Codigo, unaTransaccion);
+                    PropiedadVO propiedadCodigo = PropiedadDAO.CrearActualizarPropiedad(propiedad, unObjeto.Codigo, unaTransaccion);
                     propiedad.Codigo = propiedadCodigo.Codigo;
                     propiedad.Tipo = propiedadCodigo.Tipo;
                 }
@@ -281,7 +279,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
 
                     //extraemo el objeto que es el punto de partida para la base de datos en forma de objeto Relacion
                     //para poder diferenciar su operacion.
-                    ObjetoVO unObjetoRelacion = new ObjetoVO();
+                    ObjetoVO unObjetoRelacion;
 
                     unaSincronizacion.Objetos.TryGetValue(unObjeto.Nombre, out unObjetoRelacion);
 
@@ -348,7 +346,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                     }
                     else
                     {
-                        ObjetoVO objetoPadre = new ObjetoVO();
+                        ObjetoVO objetoPadre;
                         unaSincronizacion.Objetos.TryGetValue(objeto.Padre, out objetoPadre);
                         objeto.Actualizar = objetoPadre.Actualizar;
                         objeto.Adicionar = objetoPadre.Adicionar;
@@ -564,7 +562,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                     //Esto borra el resto de objetos que no hayan sido encontrados en la consulta
                     unaSincronizacion = BorrarObjetosnoEncontrados(unaSincronizacion, nombreObjetosEncontrados);
 
-                    ObjetoVO unObjetoRelacion = new ObjetoVO();
+                    ObjetoVO unObjetoRelacion;
 
                     unaSincronizacion.Objetos.TryGetValue(unObjeto.Nombre, out unObjetoRelacion);
 

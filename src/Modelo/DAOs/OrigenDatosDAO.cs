@@ -31,14 +31,12 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 OrigenDatosVO datosComparar = new OrigenDatosVO();
                 datosComparar.Nombre = unOrigenDatos.Nombre;
                 datosComparar = BuscarOrigenDatos(datosComparar, unaTransaccion);
-                ObjetoVO objeto;
 
                 if (datosComparar != null)
                 {
                     // Borrar los objetos que ya no pertenecen al origen de datos
-                    foreach (ObjetoVO objetotemp in datosComparar.Objetos.Values)
+                    foreach (ObjetoVO objeto in datosComparar.Objetos.Values)
                     {
-                        objeto = (ObjetoVO)objetotemp;
                         if (!(unOrigenDatos.Objetos.ContainsKey(objeto.Nombre)))
                         {
                             ObjetoDAO.BorrarObjeto(objeto, unaTransaccion);
@@ -49,9 +47,8 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 }
 
                 //Crear los objetos nuevos y actualizar los existentes del origen de datos
-                foreach (ObjetoVO objetotemp in unOrigenDatos.Objetos.Values)
+                foreach (ObjetoVO objeto in unOrigenDatos.Objetos.Values)
                 {
-                    objeto = (ObjetoVO)objetotemp;
                     if (objeto.Codigo.Length == 0)
                     {
                         objeto.TipoObjeto.TipoObjeto = TipoObjetoVO.TiposObjetos.Tabla.ToString();

@@ -102,13 +102,9 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
                 DbCommand comando;
                 BaseDeDatos = DatabaseFactory.CreateDatabase();
 
-                object tipoPropiedad = null;
+                object tipoPropiedad = BaseDeDatos.ExecuteScalar(unaTransaccion, "pau_Obtener_Codigo_Tipo_Propiedad", new object[] { unaPropiedad.TipoPropiedad.Nombre});
 
-                tipoPropiedad =  BaseDeDatos.ExecuteScalar(unaTransaccion, "pau_Obtener_Codigo_Tipo_Propiedad", new object[] { unaPropiedad.TipoPropiedad.Nombre});
-
-                TipoVO unTipo = new TipoVO();
-
-                unTipo = Controlador.Controlador.BuscarTipo(unaPropiedad.Tipo, unaTransaccion);
+                TipoVO unTipo = Controlador.Controlador.BuscarTipo(unaPropiedad.Tipo, unaTransaccion);
                 if (unTipo == null){
                     comando = BaseDeDatos.GetStoredProcCommand("pau_Crear_Tipo");
                     BaseDeDatos.AddInParameter(comando, "@NOMBRE", DbType.String, unaPropiedad.Tipo.Nombre);

@@ -29,7 +29,6 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
             // try catch
             try {
                 basededatos = DatabaseFactory.CreateDatabase();
-                DbConnection conexion = basededatos.CreateConnection();
                 return basededatos.ExecuteReader(CommandType.StoredProcedure, "pau_ConsultarArbolSincronizacion");
             } catch (Exception) {
                 // atrapa la exception
@@ -114,7 +113,6 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
             foreach (ObjetoVO objeto in unaSincronizacion.Objetos.Values) {
                 
                 if (Convert.ToInt32(objeto.Nivel) == unNivel) {
-                    objetoRetorno = new ObjetoVO();
                     objetoRetorno = ObjetoDAO.CrearActualizarObjeto(objeto, unaTransaccion, ConsultarPadre(unaSincronizacion, objeto));
                     objeto.Codigo = objetoRetorno.Codigo;
                     objeto.Propiedades = objetoRetorno.Propiedades;
@@ -361,8 +359,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
 
             while (misDatos.Read()) {
                 DbCommand comando;
-                ObjetoVO unObjeto = null;
-                unObjeto = new ObjetoVO();
+                ObjetoVO unObjeto = new ObjetoVO();
 
                 IDataReader datosObjeto1 = null;
                 IDataReader datosObjeto2 = null;
@@ -427,8 +424,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
 
                 while (datosPropiedad.Read()) {
 
-                    PropiedadVO unaPropiedad = null;
-                    unaPropiedad = new PropiedadVO();
+                    PropiedadVO unaPropiedad = new PropiedadVO();
 
                     unaPropiedad.Codigo = datosPropiedad.GetValue(0).ToString();
                     unaPropiedad.PropiedadAsociada = new PropiedadVO();
@@ -476,8 +472,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
             while (misDatos.Read())
             {
                 DbCommand comando;
-                ObjetoVO unObjeto = null;
-                unObjeto = new ObjetoVO();
+                ObjetoVO unObjeto = new ObjetoVO();
 
                 IDataReader datosObjeto1 = null;
                 IDataReader datosObjeto2 = null;
@@ -548,8 +543,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs {
                     while (datosPropiedad.Read())
                     {
 
-                        PropiedadVO unaPropiedad = null;
-                        unaPropiedad = new PropiedadVO();
+                        PropiedadVO unaPropiedad = new PropiedadVO();
 
                         unaPropiedad.Codigo = datosPropiedad.GetValue(0).ToString();
                         unaPropiedad.PropiedadAsociada = new PropiedadVO();

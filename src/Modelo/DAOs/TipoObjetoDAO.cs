@@ -39,7 +39,6 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 misModulos=Assembly.Load(AssemblyName.GetAssemblyName(ConfigurationManager.AppSettings["DI-API"])).GetModules();
                 TipoObjetoVO tipoObjeto=null;
                 Basededatos = DatabaseFactory.CreateDatabase();
-                DbConnection conexion = basededatos.CreateConnection();
 
                 IDataReader miReader = basededatos.ExecuteReader(CommandType.StoredProcedure, "pau_ConsultarObjectTypes");
                 Module modulo = misModulos[0];
@@ -78,7 +77,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
         /// <returns>La lista recibida con las tablas de usuario que existen en el Sap</returns>
         public static List<TipoObjetoVO> CargarTablasUsuario(List<TipoObjetoVO> unosValores)
         {
-            UserTables misTablas = ((Company)ConexionVO.Compania).UserTables;
+            UserTables misTablas = ConexionVO.Compania.UserTables;
             UserTable esquema=null;
             TipoObjetoVO tipoObjeto;
             int numeroTablas = 0;

@@ -174,7 +174,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                             unaPropiedad.Tipo.Nombre = PropiedadInterfaz.PropertyType.AssemblyQualifiedName;
                             unaPropiedad.TipoPropiedad = TipoPropiedadVO.TiposObjetos.Objeto.ToString();
                             unObjeto.Lista.Add(unaPropiedad);
-                            ConsultarObjetosDependientesCadenaCompleta((TipoPropiedadVO)unObjeto.Lista[unContador]);
+                            ConsultarObjetosDependientesCadenaCompleta(unObjeto.Lista[unContador]);
                             unContador++;
                         }
                         noEsEnum = true;
@@ -213,11 +213,11 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                             unaPropiedad.Tipo.NombrePropiedad = PropiedadInterfaz.PropertyType.Name;
                             MethodInfo establecerLinea = Type.GetType(PropiedadInterfaz.PropertyType.AssemblyQualifiedName).
                             GetInterface("I" + PropiedadInterfaz.PropertyType.Name)?.GetMethod("SetCurrentLine");
-                            unaPropiedad.EsLineas = establecerLinea == null ? false : true; 
+                            unaPropiedad.EsLineas = establecerLinea != null; 
                             unaPropiedad.Tipo.Nombre = PropiedadInterfaz.PropertyType.AssemblyQualifiedName;
                             unaPropiedad.TipoPropiedad = TipoPropiedadVO.TiposObjetos.Objeto.ToString();
                             unObjeto.Lista.Add(unaPropiedad);
-                            ConsultarObjetosDependientes((TipoPropiedadVO)unObjeto.Lista[unContador]);
+                            ConsultarObjetosDependientes(unObjeto.Lista[unContador]);
                             unContador++;
                         }
                         noEsEnum = true;
