@@ -275,7 +275,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                     nombreObjetosEncontrados = ObjetosEncontrados(unaSincronizacion, unObjeto, nombreObjetosEncontrados);
 
                     //Esto borra el resto de objetos que no hayan sido encontrados en la consulta
-                    unaSincronizacion = BorrarObjetosnoEncontrados(unaSincronizacion, nombreObjetosEncontrados);
+                    unaSincronizacion = BorrarObjetosNoEncontrados(unaSincronizacion, nombreObjetosEncontrados);
 
                     //extraemo el objeto que es el punto de partida para la base de datos en forma de objeto Relacion
                     //para poder diferenciar su operacion.
@@ -458,14 +458,14 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
         }
         #endregion
 
-        #region BorrarObjetosnoEncontrados
+        #region BorrarObjetosNoEncontrados
         /// <summary>
         /// Metodo para borrar de la coleccion de objetos los que no hayan sido encontrados en el proceso de sincronizacion
         /// </summary>
         /// <param name="unaSincronizacion"></param>
         /// <param name="unaLista"></param>
         /// <returns></returns>
-        public static SincronizacionVO BorrarObjetosnoEncontrados(SincronizacionVO unaSincronizacion, List<String> unaLista)
+        public static SincronizacionVO BorrarObjetosNoEncontrados(SincronizacionVO unaSincronizacion, List<String> unaLista)
         {
             List<String> borrarObjeto = new List<string>();
             foreach (ObjetoVO unObjeto in unaSincronizacion.Objetos.Values)
@@ -531,7 +531,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                 unaSincronizacion = new SincronizacionVO();
                 BaseDeDatos = DatabaseFactory.CreateDatabase();
 
-                if (ValidarExistenciaObjetoReSicronizar(unObjeto, unaOperacion,unSentido) > 0)
+                if (ValidarExistenciaObjetoReSincronizar(unObjeto, unaOperacion,unSentido) > 0)
                 {
                     cmd = BaseDeDatos.GetStoredProcCommand("pau_Consultar_Sincronizacion_Iniciada");
                     IDataReader dr = BaseDeDatos.ExecuteReader(cmd);
@@ -560,7 +560,7 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
                     nombreObjetosEncontrados = ObjetosEncontrados(unaSincronizacion, unObjeto, nombreObjetosEncontrados);
 
                     //Esto borra el resto de objetos que no hayan sido encontrados en la consulta
-                    unaSincronizacion = BorrarObjetosnoEncontrados(unaSincronizacion, nombreObjetosEncontrados);
+                    unaSincronizacion = BorrarObjetosNoEncontrados(unaSincronizacion, nombreObjetosEncontrados);
 
                     ObjetoVO unObjetoRelacion;
 
@@ -599,14 +599,14 @@ namespace com.brimerel.lanbeVex.SAP.Componentes.Integracion.Modelo.DAOs
         }
         #endregion
 
-        #region ValidarExistenciaObjetoReSicronizar
+        #region ValidarExistenciaObjetoReSincronizar
         /// <summary>
         /// Metodo para validar existencia de relacion objetos en BD
         /// </summary>
         /// <param name="unObjeto"></param>
         /// <param name="unaOperacion"></param>
         /// <returns></returns>
-        public static int ValidarExistenciaObjetoReSicronizar(ObjetoVO unObjeto, string unaOperacion,string unSentido)
+        public static int ValidarExistenciaObjetoReSincronizar(ObjetoVO unObjeto, string unaOperacion,string unSentido)
         {
             System.Data.Common.DbCommand cmd;
             int cantidadRegistro;
